@@ -4,8 +4,8 @@ using UnityEngine.UI;
 using EnhancedUI.EnhancedScroller;
 
 /// <summary>
-/// List row. id is the row's data index and is compared with MusicPlayer.instance.cur_id to pick
-/// the highlight colour.
+/// List row. id is the song's index in the library and is compared with MusicPlayer.instance.cur_id
+/// to pick the highlight colour.
 /// </summary>
 public class MusicCell : EnhancedScrollerCellView {
 

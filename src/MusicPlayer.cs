@@ -224,8 +224,9 @@ public class MusicPlayer : MonoBehaviour, IEnhancedScrollerDelegate {
 
 		if (!f.Exists) {
 
-			// First run writes the ids 0, 1 and 2 as the default favourites file.
+			// First run starts with the ids 0, 1 and 2 and writes them as the default favourites file.
 			System.IO.File.WriteAllText (Application.persistentDataPath + "\\f_list.txt", "0,1,2");
+			f_list.AddRange (new int[]{ 0, 1, 2 });
 
 			GenereteFList ();
 
@@ -415,10 +416,10 @@ public class MusicPlayer : MonoBehaviour, IEnhancedScrollerDelegate {
 
 		bool _fav = Check (dataIndex);
 
-		// In the favourites view dataIndex is a position in f_mus_lib, not a library id.
+		// In the favourites view dataIndex is a position in f_mus_lib; the row's id is the library id in f_list.
 		if (f_list_show) {
 
-			item.SetData (f_mus_lib [dataIndex], this, dataIndex, false);
+			item.SetData (f_mus_lib [dataIndex], this, f_list [dataIndex], true);
 
 		} else {
 
@@ -427,7 +428,7 @@ public class MusicPlayer : MonoBehaviour, IEnhancedScrollerDelegate {
 		
 		}
 
-		if (dataIndex != cur_id) {
+		if (item.id != cur_id) {
 			item.isPlay (false);
 		} else {
 			item.isPlay (true);
@@ -504,9 +505,11 @@ public class MusicPlayer : MonoBehaviour, IEnhancedScrollerDelegate {
 			} 
 		} else {
 		
-			if (cur_id < f_list.Count-1) {
+			int pos = f_list.IndexOf (cur_id);
+
+			if (pos < f_list.Count-1) {
 			
-				cur_id = f_list [cur_id+1];
+				cur_id = f_list [pos+1];
 
 			} else {
 			

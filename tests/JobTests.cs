@@ -44,7 +44,9 @@ public class JobTests {
 
 	[Fact]
 	public void OpenListWritesThenReadsFavourites () {
-		Assert.Equal ("song0,song1,song2,song3", Rows (Start (), row => true));
+		Host host = Start ();
+		Assert.Equal ("song0,song1,song2,song3", Rows (host, row => true));
+		Assert.Equal ("song0,song1,song2", Rows (host, Heart));
 		Assert.Equal ("0,1,2", File.ReadAllText (favourites));
 		Assert.Equal (SleepTimeout.NeverSleep, Screen.sleepTimeout);
 		File.WriteAllText (favourites, "3,");
@@ -104,6 +106,21 @@ public class JobTests {
 		Assert.Equal ("all songs", host.player.f_img.sprite.name);
 		host.Run ("favs");
 		Assert.Equal (4, host.player.scroller.activeCellViews.Count);
+	}
+
+	[Fact]
+	public void FavouritesViewPlaysTheFavouritesByLibraryId () {
+		File.WriteAllText (favourites, "2,0,");
+		Host host = Start ("favs", "play 0", "wait 4.1");
+		Assert.Equal ("Placeholder text of song one.", host.player.song_text.text);
+		host.Run ("wait 2.5");
+		Assert.Equal ("Placeholder text of song three.", host.player.song_text.text);
+		host.Run ("favs");
+		host.Run ("favs");
+		Assert.Equal ("song2", Rows (host, Lit));
+		Assert.Equal ("song2,song0", Rows (host, Heart));
+		host.Run ("fav 1");
+		Assert.Equal ("2,", File.ReadAllText (favourites));
 	}
 
 	[Fact]
