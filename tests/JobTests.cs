@@ -9,14 +9,19 @@ using Xunit;
 /// <summary>
 /// One test a job of the start, each in a new data folder, reading the scene and the log.
 /// </summary>
-public class JobTests {
+public class JobTests : IDisposable {
 	StringWriter log = new StringWriter ();
+	string folder = Directory.CreateTempSubdirectory ().FullName;
 	string favourites;
 
 	public JobTests () {
-		Application.persistentDataPath = Directory.CreateTempSubdirectory ().FullName;
+		Application.persistentDataPath = Path.Combine (folder, "data");
 		favourites = Application.persistentDataPath + "\\f_list.txt";
 		Console.SetOut (log);
+	}
+
+	public void Dispose () {
+		Directory.Delete (folder, true);
 	}
 
 	static Host Start (params string[] commands) {
