@@ -38,11 +38,11 @@ namespace DG.Tweening {
 			paused = true;
 		}
 
+		/// <summary>
+		/// src/ kills only without completing, so OnComplete is not called.
+		/// </summary>
 		public void Kill (bool complete) {
 			running.Remove (this);
-			if (complete) {
-				Step (duration);
-			}
 		}
 
 		void Step (float seconds) {
