@@ -493,8 +493,8 @@ public class MusicPlayer : MonoBehaviour, IEnhancedScrollerDelegate {
 
 	public void PlayNext(){
 
-		if (!f_list_show) {
-			// The library view wraps to id 0 after the last entry.
+		if (!f_list_show || f_list.Count == 0) {
+			// The library view, or an empty favourites view, wraps to id 0 after the last entry.
 			if (cur_id < mus_library.library.Count - 1) {
 
 				cur_id += 1;
@@ -526,9 +526,13 @@ public class MusicPlayer : MonoBehaviour, IEnhancedScrollerDelegate {
 
 	/// <summary>
 	/// Pauses and resumes the progress tween together with the audio, so the next track still
-	/// starts at the clip's end.
+	/// starts at the clip's end. Before the first song there is nothing to pause.
 	/// </summary>
 	public void PauseMusic(){
+
+		if (snd_time == null) {
+			return;
+		}
 
 		if (!paused) {
 

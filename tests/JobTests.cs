@@ -73,6 +73,8 @@ public class JobTests : IDisposable {
 		Assert.Equal ("song0", host.player.a_src.clip.name);
 		host.Run ("wait 2.1");
 		Assert.Equal ("song1", host.player.a_src.clip.name);
+		File.WriteAllText (favourites, "");
+		Assert.Equal ("song1", Start ("play 0", "favs", "next").player.a_src.clip.name);
 	}
 
 	[Fact]
@@ -82,7 +84,8 @@ public class JobTests : IDisposable {
 
 	[Fact]
 	public void PauseStopsAndResumes () {
-		Host host = Start ("play 0", "wait 1", "pause", "wait 3");
+		Host host = Start ("pause", "play 0", "wait 1", "pause", "wait 3");
+		Assert.DoesNotContain ("Exception", log.ToString ());
 		Assert.Contains ("[play] song0 50%", host.Draw ());
 		Assert.False (host.player.a_src.isPlaying);
 		host.Run ("pause");
