@@ -147,7 +147,7 @@ public class MusicPlayer : MonoBehaviour, IEnhancedScrollerDelegate {
 	/// </summary>
 	public void SaveFavoriteList(){
 
-		f = new System.IO.FileInfo (Application.persistentDataPath + "\\f_list.txt");
+		f = new FileInfo (Application.persistentDataPath + "\\f_list.txt");
 
 		string final_str = string.Empty;
 
@@ -161,13 +161,13 @@ public class MusicPlayer : MonoBehaviour, IEnhancedScrollerDelegate {
 
 				}
 
-				System.IO.File.WriteAllText (Application.persistentDataPath + "\\f_list.txt", final_str);
+				File.WriteAllText (Application.persistentDataPath + "\\f_list.txt", final_str);
 			}
 
 		} else {
 
 			// An empty list clears the file, and Start reads that back as no favourites.
-			System.IO.File.WriteAllText (Application.persistentDataPath + "\\f_list.txt", string.Empty);
+			File.WriteAllText (Application.persistentDataPath + "\\f_list.txt", string.Empty);
 		
 		}
 	}
@@ -220,20 +220,20 @@ public class MusicPlayer : MonoBehaviour, IEnhancedScrollerDelegate {
 
 	void Start () {
 
-		f = new System.IO.FileInfo (Application.persistentDataPath + "\\f_list.txt");
+		f = new FileInfo (Application.persistentDataPath + "\\f_list.txt");
 
 		if (!f.Exists) {
 
 			// First run starts with the ids 0, 1 and 2 and writes them as the default favourites file.
-			System.IO.File.WriteAllText (Application.persistentDataPath + "\\f_list.txt", "0,1,2");
+			File.WriteAllText (Application.persistentDataPath + "\\f_list.txt", "0,1,2");
 			f_list.AddRange (new int[]{ 0, 1, 2 });
 
 			GenereteFList ();
 
 		} else {
 
-			string read_f = System.IO.File.ReadAllText (Application.persistentDataPath + "\\f_list.txt");
-			string[] split = read_f.Split (new char[]{ ',' }, System.StringSplitOptions.RemoveEmptyEntries);
+			string read_f = File.ReadAllText (Application.persistentDataPath + "\\f_list.txt");
+			string[] split = read_f.Split (new char[]{ ',' }, StringSplitOptions.RemoveEmptyEntries);
 
 			f_list.Clear ();
 
@@ -310,7 +310,7 @@ public class MusicPlayer : MonoBehaviour, IEnhancedScrollerDelegate {
 		float finish = 1;
 
 		// The tween only serves as a three-second timer before both ads are requested again.
-		DG.Tweening.DOTween.To (() => start, x => finish = x, 0, 3).OnComplete (() => {
+		DOTween.To (() => start, x => finish = x, 0, 3).OnComplete (() => {
 			print("Retry load AD");
 
 			RequestBanner ();
