@@ -131,9 +131,7 @@ public class MusicPlayer : MonoBehaviour, IEnhancedScrollerDelegate {
 		for (int i = 0; i < f_list.Count; i++) {
 
 
-			int pos = f_list[i];
-
-			f_mus_lib.Add (mus_library.library[pos]);
+			f_mus_lib.Add (mus_library.library[f_list[i]]);
 
 
 		} 
@@ -232,8 +230,7 @@ public class MusicPlayer : MonoBehaviour, IEnhancedScrollerDelegate {
 
 		} else {
 
-			string read_f = File.ReadAllText (Application.persistentDataPath + "\\f_list.txt");
-			string[] split = read_f.Split (new char[]{ ',' }, StringSplitOptions.RemoveEmptyEntries);
+			string[] split = File.ReadAllText (Application.persistentDataPath + "\\f_list.txt").Split (new char[]{ ',' }, StringSplitOptions.RemoveEmptyEntries);
 
 			f_list.Clear ();
 
@@ -414,8 +411,6 @@ public class MusicPlayer : MonoBehaviour, IEnhancedScrollerDelegate {
 
 	
 
-		bool _fav = Check (dataIndex);
-
 		// In the favourites view dataIndex is a position in f_mus_lib; the row's id is the library id in f_list.
 		if (f_list_show) {
 
@@ -423,7 +418,7 @@ public class MusicPlayer : MonoBehaviour, IEnhancedScrollerDelegate {
 
 		} else {
 
-			item.SetData (mus_library.library [dataIndex], this, dataIndex, _fav);
+			item.SetData (mus_library.library [dataIndex], this, dataIndex, Check (dataIndex));
 
 		
 		}
@@ -518,9 +513,7 @@ public class MusicPlayer : MonoBehaviour, IEnhancedScrollerDelegate {
 			}
 		
 		}
-		string song = mus_library.library [cur_id].aClip_path;
-
-		PlayMusic (song, cur_id);
+		PlayMusic (mus_library.library [cur_id].aClip_path, cur_id);
 
 	}
 
