@@ -32,9 +32,9 @@ public class MusicCell : EnhancedScrollerCellView {
 	/// colors needs at least three entries: 0 is idle, 1 is the favourite icon tint and 2 is the
 	/// playing row.
 	/// </summary>
-	public void isPlay(bool flag){
+	public void isPlay(bool playing){
 
-		if (!flag) {
+		if (!playing) {
 			body.color = colors[0];
 
 		} else {

@@ -45,7 +45,7 @@ public class MusicPlayer : MonoBehaviour, IEnhancedScrollerDelegate {
 
 	public static MusicPlayer instance;
 
-	FileInfo f;
+	FileInfo f_list_file;
 
 	/// <summary>
 	/// Favourite ids are indexes into mus_library.library. f_mus_lib holds the matching entries in
@@ -84,20 +84,20 @@ public class MusicPlayer : MonoBehaviour, IEnhancedScrollerDelegate {
 	public void AddToFavorites(int id){
 		
 		// An id already in the list is ignored, so f_list never holds duplicates.
-		bool flag = false;
+		bool found = false;
 
 		for (int i = 0; i < f_list.Count; i++) {
 
 			if (id == f_list [i]) {
 				print ("Current id in lib");
 
-				flag = true;
+				found = true;
 				break;
 
 			}  
 		}
 
-		if(!flag){
+		if(!found){
 		
 			f_list.Add (id);
 			f_mus_lib.Add (mus_library.library[id]);
@@ -145,13 +145,13 @@ public class MusicPlayer : MonoBehaviour, IEnhancedScrollerDelegate {
 	/// </summary>
 	public void SaveFavoriteList(){
 
-		f = new FileInfo (Application.persistentDataPath + "\\f_list.txt");
+		f_list_file = new FileInfo (Application.persistentDataPath + "\\f_list.txt");
 
 		string final_str = string.Empty;
 
 		if (f_list.Count > 0) {
 
-			if (f.Exists) {
+			if (f_list_file.Exists) {
 
 				for (int i = 0; i < f_list.Count; i++) {
 
@@ -176,9 +176,9 @@ public class MusicPlayer : MonoBehaviour, IEnhancedScrollerDelegate {
 
 	}
 
-	public void OpenURL(string str){
+	public void OpenURL(string url){
 
-		Application.OpenURL (str);
+		Application.OpenURL (url);
 	
 	}
 
@@ -218,9 +218,9 @@ public class MusicPlayer : MonoBehaviour, IEnhancedScrollerDelegate {
 
 	void Start () {
 
-		f = new FileInfo (Application.persistentDataPath + "\\f_list.txt");
+		f_list_file = new FileInfo (Application.persistentDataPath + "\\f_list.txt");
 
-		if (!f.Exists) {
+		if (!f_list_file.Exists) {
 
 			// First run starts with the ids 0, 1 and 2 and writes them as the default favourites file.
 			File.WriteAllText (Application.persistentDataPath + "\\f_list.txt", "0,1,2");
@@ -390,18 +390,18 @@ public class MusicPlayer : MonoBehaviour, IEnhancedScrollerDelegate {
 
 	public bool Check(int id){
 
-		bool flag = false;
+		bool found = false;
 
 		for (int i = 0; i < f_list.Count; i++) {
 
 			if (id == f_list [i]) {
 
-				flag = true;
+				found = true;
 
 			}  
 		}
 
-		return flag;
+		return found;
 	}
 
     public EnhancedScrollerCellView GetCellView(EnhancedScroller scroller, int dataIndex, int cellIndex)
